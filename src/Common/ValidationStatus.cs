@@ -1,0 +1,11 @@
+namespace SafeMoveCommon
+{
+    /// <summary>
+    /// The outcome of a zone validation: None when nothing is wrong.
+    /// </summary>
+    public enum ValidationStatus
+    {
+        None,
+        Invalid
+    }
+}

@@ -1,0 +1,26 @@
+using SafeMoveCommon;
+using SafeMoveCommon.Math;
+
+namespace ZoneGeometry.Tests
+{
+    /// <summary>
+    /// A caller's validator: rejects zones with more than a given number of corners.
+    /// </summary>
+    internal class VertexCountValidator : IZoneValidator
+    {
+        public static readonly VertexCountValidator AcceptAll = new VertexCountValidator(int.MaxValue);
+
+        private readonly int maxCount;
+
+        public VertexCountValidator(int maxCount)
+        {
+            this.maxCount = maxCount;
+        }
+
+        public ValidationStatus Validate(Polygon2D polygon, out string reasons)
+        {
+            reasons = polygon.Points.Count > maxCount ? "too many corners" : string.Empty;
+            return polygon.Points.Count > maxCount ? ValidationStatus.Invalid : ValidationStatus.None;
+        }
+    }
+}
