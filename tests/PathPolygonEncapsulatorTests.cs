@@ -18,9 +18,11 @@ namespace ZoneGeometry.Tests
         private static readonly Vector3[] Cloud = { new Vector3(0, 0, 0), new Vector3(0.2, 0, 0), new Vector3(0.2, 0.1, 0), new Vector3(0, 0.1, 0), new Vector3(0.1, 0.05, 0) };
 
         /// <summary>
-        /// Five poses one metre along x, turning 0.1 radians a step about z.
+        /// An L-shaped motion: one metre along x, then one along y, turning 0.1 radians a step
+        /// about z.
         /// </summary>
-        private static readonly Matrix4[] Poses = Enumerable.Range(0, 5).Select(i => new Matrix4(new Vector3(0.25 * i, 0, 0), 0.1 * i)).ToArray();
+        private static readonly Vector3[] Translations = { new Vector3(0, 0, 0), new Vector3(0.5, 0, 0), new Vector3(1, 0, 0), new Vector3(1, 0.5, 0), new Vector3(1, 1, 0) };
+        private static readonly Matrix4[] Poses = Translations.Select((t, i) => new Matrix4(t, 0.1 * i)).ToArray();
 
         private static GeometryPathGroup[] SsvGroups()
         {
@@ -39,7 +41,8 @@ namespace ZoneGeometry.Tests
         /// </summary>
         private static List<Vector2D> SsvSamples()
         {
-            List<Vector2D> samples = ZoneAssert.Circles(Enumerable.Range(0, 51).Select(i => new Vector2D(0.02 * i, 0)), 0.1 + Buffer / 2);
+            IEnumerable<Vector3> sphereCenters = Enumerable.Range(0, 101).Select(i => i <= 50 ? new Vector3(0.02 * i, 0, 0) : new Vector3(1, 0.02 * (i - 50), 0));
+            List<Vector2D> samples = ZoneAssert.Circles(sphereCenters.Select(Flat), 0.1 + Buffer / 2);
             foreach (Matrix4 pose in Poses)
             {
                 samples.AddRange(ZoneAssert.Circles(Enumerable.Range(0, 11).Select(i => Flat(pose.MultiplyPoint(new Vector3(0.03 * i, 0, 0)))), 0.05 + Buffer / 2));
@@ -62,13 +65,14 @@ namespace ZoneGeometry.Tests
         }
 
         [Fact]
-        public void PolygonEnclosesSweptSsvGeometriesAndIsNoLargerThanTheReducedHull()
+        public void PolygonEnclosesSweptSsvGeometriesAndIsSmallerThanTheReducedHull()
         {
             SimplePolygon2D zone = PathPolygonEncapsulator.EncapsulatePathWithPolygon(SsvGroups(), Buffer, MaxVertices, VertexCountValidator.AcceptAll);
             SimplePolygon2D convex = PathPolygonEncapsulator.EncapsulatePathWithConvexPolygon(SsvGroups(), Buffer, MaxVertices, VertexCountValidator.AcceptAll);
 
             ZoneAssert.IsZone(zone, MaxVertices, SsvSamples());
-            Assert.True(zone.Area <= convex.Area);
+            // The L-shaped sweep leaves a dent that the concave zone follows.
+            Assert.True(zone.Area < 0.8 * convex.Area);
         }
 
         [Fact]
