@@ -19,8 +19,9 @@ namespace ZoneGeometry.Tests
 
         public ValidationStatus Validate(Polygon2D polygon, out string reasons)
         {
-            reasons = polygon.Points.Count > maxCount ? "too many corners" : string.Empty;
-            return polygon.Points.Count > maxCount ? ValidationStatus.Invalid : ValidationStatus.None;
+            bool tooMany = polygon.Points.Count > maxCount;
+            reasons = tooMany ? "too many corners" : string.Empty;
+            return tooMany ? ValidationStatus.Invalid : ValidationStatus.None;
         }
     }
 }

@@ -7,9 +7,10 @@ namespace SafeMoveCommon.Math
     {
         public Line2D(Vector2D start, Vector2D end)
         {
+            Vector2D delta = end - start;
             Start = start;
-            Length = (end - start).Length;
-            Direction = (end - start).Normalized();
+            Length = delta.Length;
+            Direction = delta.Normalized();
         }
 
         public Vector2D Start { get; private set; }
