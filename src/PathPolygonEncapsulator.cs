@@ -159,7 +159,11 @@ namespace SafeMoveAlgorithms
             // The margin grows with the buffer so the thickened strokes are not clipped at the
             // image border.
             ImageWorldTransform transform = new ImageWorldTransform(geometryPathGroups, 1000.0, 10000000, 50 + (int)pathBuffer);
-            return PolygonFromEdgeImage(EdgeDetection(DrawPath(geometryPathGroups, pathBuffer, transform)), transform).ReduceVertexCount_Radius(0.01).ReduceVertexcCount_Ramer_Douglas_Peucker(ramerDouglasPeuckerMaxReduction);
+            using (Bitmap drawnPath = DrawPath(geometryPathGroups, pathBuffer, transform))
+            using (Bitmap edgeImage = EdgeDetection(drawnPath))
+            {
+                return PolygonFromEdgeImage(edgeImage, transform).ReduceVertexCount_Radius(0.01).ReduceVertexcCount_Ramer_Douglas_Peucker(ramerDouglasPeuckerMaxReduction);
+            }
         }
 
         /// <summary>
@@ -449,12 +453,14 @@ namespace SafeMoveAlgorithms
                 }
 
                 int index = 0;
+                Font font = new Font(FontFamily.GenericSansSerif, 20);
                 foreach (Vector2D point in polygon.Points)
                 {
                     Point drawPoint = transform.Transform(point);
-                    drawing.DrawString(index.ToString(), new Font(FontFamily.GenericSansSerif, 20), Brushes.White, drawPoint);
+                    drawing.DrawString(index.ToString(), font, Brushes.White, drawPoint);
                     index++;
                 }
+                font.Dispose();
             }
             if (drawNormals == true)
             {
@@ -509,6 +515,8 @@ namespace SafeMoveAlgorithms
                 }                
             }
             bmp.Save(fileName);
+            drawing.Dispose();
+            bmp.Dispose();
         }
 
         internal static void SavePolygon(Polygon2D polygon, string fileName, ImageWorldTransform transform, IEnumerable<Vector2D> path, bool drawVertices = true, bool drawNormals = true, bool drawPath = true)
@@ -528,12 +536,14 @@ namespace SafeMoveAlgorithms
                 }
 
                 int index = 0;
+                Font font = new Font(FontFamily.GenericSansSerif, 20);
                 foreach (Vector2D point in polygon.Points)
                 {
                     Point drawPoint = transform.Transform(point);
-                    drawing.DrawString(index.ToString(), new Font(FontFamily.GenericSansSerif, 20), Brushes.White, drawPoint);
+                    drawing.DrawString(index.ToString(), font, Brushes.White, drawPoint);
                     index++;
                 }
+                font.Dispose();
             }
             if (drawNormals == true)
             {
@@ -571,6 +581,8 @@ namespace SafeMoveAlgorithms
                 }
             }
             bmp.Save(fileName);
+            drawing.Dispose();
+            bmp.Dispose();
         }
 
     }

@@ -101,7 +101,9 @@ namespace SafeMoveAlgorithms
                 newRotationAxis.Normalize();
                 currentRotationLines.Enqueue(new RotationLine {Direction = newRotationAxis, Start = newPoint });
 
-                lastPoint = candidatePoints[maxFitnessIndex];
+                // Each pick gets its own entry, so a point picked again keeps the distances of its
+                // earlier line.
+                lastPoint = new VertexInfo(newPoint, maxFitnessIndex);
                 extremePoints.Add(lastPoint);
             }
             // A point may be picked more than once, since picked candidates are never removed.

@@ -182,7 +182,8 @@ namespace SafeMoveAlgorithms
                 return aList;
             }
 
-            return new List<Vector2D>() { points.First(), points.Last() };
+            // A chain of one point keeps it once.
+            return points.Count == 1 ? points : new List<Vector2D>() { points.First(), points.Last() };
         }
 
         /// <summary>
@@ -255,7 +256,7 @@ namespace SafeMoveAlgorithms
 
                 // Every candidate has infinite cost, so nothing can be merged without a
                 // self-intersection.
-                if (iterationsPerformed == nEdges)
+                if (double.IsInfinity(cheaptestEdge.RemovalCost.Cost))
                 {
                     break;
                 }

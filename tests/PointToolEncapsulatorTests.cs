@@ -18,6 +18,11 @@ namespace ZoneGeometry.Tests
 
             Assert.Equal(4, picked.Length);
             Assert.All(picked, p => Assert.Contains(p, corners));
+
+            // (3, 3) is picked again in the fourth round; its first line's distances still count
+            // in the fifth, which then picks (3, -2) and not the inner point (2, 1).
+            Vector3[] few = { new Vector3(3, 3, 0), new Vector3(3, -2, 0), new Vector3(0, 3, 0), new Vector3(2, 1, 0) };
+            Assert.Equal(new[] { few[0], few[1], few[2], few[0], few[1] }, PointToolEncapsulator.EncapsulateTool(few, 5));
         }
 
         [Fact]

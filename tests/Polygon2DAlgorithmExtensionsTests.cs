@@ -53,6 +53,10 @@ namespace ZoneGeometry.Tests
             Polygon2D polygon = new Polygon2D(new[] { new Vector2D(0, 0), new Vector2D(0, 0.5), new Vector2D(0, 1), new Vector2D(0.5, 1.005), new Vector2D(1, 1), new Vector2D(1, 0.5), new Vector2D(1, 0) });
 
             AssertPoints(Square, polygon.ReduceVertexcCount_Ramer_Douglas_Peucker(0.01));
+
+            // The vertex farthest from point 0 is the last one, so the second chain holds it alone.
+            Vector2D[] triangle = { new Vector2D(0, 0), new Vector2D(0, 1), new Vector2D(3, 0) };
+            AssertPoints(triangle, new Polygon2D(triangle).ReduceVertexcCount_Ramer_Douglas_Peucker(0.01));
         }
 
         [Fact]
