@@ -55,7 +55,7 @@ namespace SafeMoveAlgorithms
         /// </summary>
         public static Polygon2D ReduceVertexCount_Radius(this Polygon2D polygon, double maxRadius)
         {
-            double maxDistanceSqrt = maxRadius * maxRadius;
+            double maxDistanceSquared = maxRadius * maxRadius;
             List<Vector2D> newPoints = new List<Vector2D>(polygon.Points.Count / 2);
 
             int nPoints = polygon.Points.Count;
@@ -77,7 +77,7 @@ namespace SafeMoveAlgorithms
                     {
                         point = polygon.Points[--j % nPoints];
                         delta = p - point;
-                    } while (delta.LengthSqrt < maxDistanceSqrt && j > 0);
+                    } while (delta.LengthSqrt < maxDistanceSquared && j > 0);
                     // Shrinks the range of the forward scan so that the trailing points dropped
                     // above are never visited again.
                     nPoints = j + 1;
@@ -89,7 +89,7 @@ namespace SafeMoveAlgorithms
                 {
                     point = polygon.Points[++i % nPoints];
                     delta = p - point;
-                } while (delta.LengthSqrt < maxDistanceSqrt && i < nPoints);
+                } while (delta.LengthSqrt < maxDistanceSquared && i < nPoints);
             }
 
             return new Polygon2D(newPoints);
@@ -243,43 +243,43 @@ namespace SafeMoveAlgorithms
 
                 // test till we find one that fit
                 int iterationsPerformed = 0;
-                var cheaptestEdge = ordered[iterationsPerformed];
+                var cheapestEdge = ordered[iterationsPerformed];
                 // Recalculates each candidate in order of cost, because stored costs can be stale
                 // after neighbours change. It stops at the first candidate whose cost is finite.
                 do
                 {
-                    cheaptestEdge = ordered[iterationsPerformed++];
+                    cheapestEdge = ordered[iterationsPerformed++];
 
                     // calculate the cost again including base cost of removing the previous edge
-                    cheaptestEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheaptestEdge, cheaptestEdge.RemovalCost.BaseCost);
-                } while (double.IsInfinity(cheaptestEdge.RemovalCost.Cost) && iterationsPerformed < nEdges);
+                    cheapestEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheapestEdge, cheapestEdge.RemovalCost.BaseCost);
+                } while (double.IsInfinity(cheapestEdge.RemovalCost.Cost) && iterationsPerformed < nEdges);
 
                 // Every candidate has infinite cost, so nothing can be merged without a
                 // self-intersection.
-                if (double.IsInfinity(cheaptestEdge.RemovalCost.Cost))
+                if (double.IsInfinity(cheapestEdge.RemovalCost.Cost))
                 {
                     break;
                 }
 
                 // The removed edge collapses into one vertex stored at its start index. The next
                 // edge now starts there, which keeps the ring connected.
-                int victimPoint = cheaptestEdge.StartVertexIndex;
+                int victimPoint = cheapestEdge.StartVertexIndex;
                 // replace startpoint to positon of endpoint and remove startpoint
-                points[victimPoint] = cheaptestEdge.RemovalCost.NewVertex;
-                Edge next = cheaptestEdge.NextEdge;
+                points[victimPoint] = cheapestEdge.RemovalCost.NewVertex;
+                Edge next = cheapestEdge.NextEdge;
                 next.StartVertexIndex = victimPoint;
-                next.PrevEdge = cheaptestEdge.PrevEdge;
+                next.PrevEdge = cheapestEdge.PrevEdge;
 
 
                 // update next and previous edges
-                cheaptestEdge.PrevEdge.NextEdge = cheaptestEdge.NextEdge;
+                cheapestEdge.PrevEdge.NextEdge = cheapestEdge.NextEdge;
                 // The neighbours inherit the cost of this removal as their base cost, so repeated
                 // merges in one area grow more expensive.
-                cheaptestEdge.PrevEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheaptestEdge.PrevEdge, cheaptestEdge.PrevEdge.RemovalCost.BaseCost + cheaptestEdge.RemovalCost.Cost);
-                cheaptestEdge.NextEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheaptestEdge.NextEdge, cheaptestEdge.NextEdge.RemovalCost.BaseCost + cheaptestEdge.RemovalCost.Cost);
+                cheapestEdge.PrevEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheapestEdge.PrevEdge, cheapestEdge.PrevEdge.RemovalCost.BaseCost + cheapestEdge.RemovalCost.Cost);
+                cheapestEdge.NextEdge.RemovalCost = CalculateEdgeRemovalCost(points, cheapestEdge.NextEdge, cheapestEdge.NextEdge.RemovalCost.BaseCost + cheapestEdge.RemovalCost.Cost);
 
                 // remove removalCost from removed edge since we want to test move again
-                cheaptestEdge.RemovalCost = null;
+                cheapestEdge.RemovalCost = null;
 
                 // decrease edgecount
                 nEdges--;
@@ -379,22 +379,22 @@ namespace SafeMoveAlgorithms
         {
             int prevStartIndex = edge.PrevEdge.StartVertexIndex;
             int startIndex = edge.StartVertexIndex;
-            int lineVertex1Index = edge.EndVertexIndex;
-            int nextLineVertex2Index = edge.NextEdge.EndVertexIndex;
+            int endIndex = edge.EndVertexIndex;
+            int nextEndIndex = edge.NextEdge.EndVertexIndex;
 
-            Vector2D l1P1 = points[prevStartIndex];
+            Vector2D previousStart = points[prevStartIndex];
             Vector2D p = points[startIndex];
-            Vector2D q = points[lineVertex1Index];
-            Vector2D l2P2 = points[nextLineVertex2Index];
+            Vector2D q = points[endIndex];
+            Vector2D nextEnd = points[nextEndIndex];
 
-            Line2D l1p2 = new Line2D(p, q);
-            Line2D l1p1 = new Line2D(l1P1, p);
-            Line2D l2p2 = new Line2D(q, l2P2);
+            Line2D edgeLine = new Line2D(p, q);
+            Line2D previousLine = new Line2D(previousStart, p);
+            Line2D nextLine = new Line2D(q, nextEnd);
 
             // These tests check on which side of p-q the neighbouring edges turn. The two flags
             // select how the new vertex is placed.
-            bool bCrossConvexViolation = l1p2.CounterClockwizeNormal * l1p1.Direction < 0;
-            bool aCrossConvexViolation = l1p2.CounterClockwizeNormal * l2p2.Direction > 0;
+            bool bCrossConvexViolation = edgeLine.CounterClockwizeNormal * previousLine.Direction < 0;
+            bool aCrossConvexViolation = edgeLine.CounterClockwizeNormal * nextLine.Direction > 0;
             
             double newArea = double.PositiveInfinity;
             double smoothness = 1;
@@ -405,61 +405,61 @@ namespace SafeMoveAlgorithms
             // triangles it adds are counted.
             if (aCrossConvexViolation && bCrossConvexViolation)
             {
-                newVertex = l1p2.Start + l1p2.Direction * (l1p2.Length / 2);
+                newVertex = edgeLine.Start + edgeLine.Direction * (edgeLine.Length / 2);
 
-                double ta1 = TriangleArea(l1P1, p, newVertex);
-                double ta2 = TriangleArea(q, l2P2, newVertex);
+                double ta1 = TriangleArea(previousStart, p, newVertex);
+                double ta2 = TriangleArea(q, nextEnd, newVertex);
 
-                smoothness = CalculateCornerSmoothness(l1P1, newVertex, l2P2);
+                smoothness = CalculateCornerSmoothness(previousStart, newVertex, nextEnd);
 
                 newArea = ta1 + ta2;
 
-                if (IsLineIntersectingPolygon(points, edge, l1P1, newVertex, prevStartIndex, startIndex) ||
-                    IsLineIntersectingPolygon(points, edge, newVertex, l2P2, nextLineVertex2Index, startIndex))
+                if (IsLineIntersectingPolygon(points, edge, previousStart, newVertex, prevStartIndex, startIndex) ||
+                    IsLineIntersectingPolygon(points, edge, newVertex, nextEnd, nextEndIndex, startIndex))
                     newArea = double.PositiveInfinity;
             }
             else if (aCrossConvexViolation)
             {
                 newVertex = points[startIndex];
 
-                smoothness = CalculateCornerSmoothness(l1P1, newVertex, l2P2);
+                smoothness = CalculateCornerSmoothness(previousStart, newVertex, nextEnd);
 
-                newArea = TriangleArea(p, q, l2P2);
+                newArea = TriangleArea(p, q, nextEnd);
 
-                if (IsLineIntersectingPolygon(points, edge, newVertex, l2P2, nextLineVertex2Index, startIndex))
+                if (IsLineIntersectingPolygon(points, edge, newVertex, nextEnd, nextEndIndex, startIndex))
                     newArea = double.PositiveInfinity;
             }
             else if (bCrossConvexViolation)
             {
-                newVertex = points[lineVertex1Index];
+                newVertex = points[endIndex];
 
-                smoothness = CalculateCornerSmoothness(l1P1, newVertex, l2P2);
+                smoothness = CalculateCornerSmoothness(previousStart, newVertex, nextEnd);
 
-                newArea = TriangleArea(l1P1, p, q);
+                newArea = TriangleArea(previousStart, p, q);
 
-                if (IsLineIntersectingPolygon(points, edge, l1P1, newVertex, prevStartIndex, edge.EndVertexIndex))
+                if (IsLineIntersectingPolygon(points, edge, previousStart, newVertex, prevStartIndex, edge.EndVertexIndex))
                     newArea = double.PositiveInfinity;
             }
             else
             {
                 Vector2D intersection;
                 double k, l;
-                bool areParallell;
-                l1p1.Intersects(l2p2, out intersection, out k, out l, out areParallell);
+                bool areParallel;
+                previousLine.Intersects(nextLine, out intersection, out k, out l, out areParallel);
 
                 // Extends the previous and next edges to their crossing point. This is accepted
                 // only when that point lies on the outer side of p-q, so the polygon grows and
                 // never shrinks. Parallel edges leave the cost infinite.
-                if (!areParallell && (intersection - p) * l1p2.CounterClockwizeNormal > 0)
+                if (!areParallel && (intersection - p) * edgeLine.CounterClockwizeNormal > 0)
                 {
                     newVertex = intersection;
 
-                    smoothness = CalculateCornerSmoothness(l1P1, newVertex, l2P2);
+                    smoothness = CalculateCornerSmoothness(previousStart, newVertex, nextEnd);
 
                     newArea = TriangleArea(p, q, intersection);
 
                     if (IsLineIntersectingPolygon(points, edge, p, newVertex, startIndex, startIndex) ||
-                        IsLineIntersectingPolygon(points, edge, newVertex, q, lineVertex1Index, lineVertex1Index))
+                        IsLineIntersectingPolygon(points, edge, newVertex, q, endIndex, endIndex))
                         newArea = double.PositiveInfinity;
                 }
             }
@@ -477,12 +477,12 @@ namespace SafeMoveAlgorithms
             var v1 = p1 - p2;
             var v2 = p3 - p2;
 
-            double lenPow = v1.Length;
-            double lenSqrt = v2.Length;
+            double length1 = v1.Length;
+            double length2 = v2.Length;
 
-            double cos = (v1 * v2) / (lenPow * lenSqrt);
+            double cos = (v1 * v2) / (length1 * length2);
 
-            return Math.Pow(Math.E, 1 + cos) * (lenPow * lenSqrt);
+            return Math.Pow(Math.E, 1 + cos) * (length1 * length2);
         }
 
         /// <summary>
