@@ -47,11 +47,11 @@ namespace SafeMoveAlgorithms
                 Stopwatch timer = new Stopwatch();
                 timer.Start();
 
-                const double pixelsPerMillimeter = 0.01;
+                const double ramerDouglasPeuckerMaxReduction = 0.01;
                 Polygon2D reducedPolygon;
                 // Taking the convex hull before reducing means the reduction works on a convex
                 // shape, so adding area never has to follow concave dents.
-                if (!ConvexHull2D.CalculateConvexHull2D(EncapsulatePathWithPolygon(geometryPathGroups, pathBuffer, pixelsPerMillimeter).Points).TryReduceVertexCount_MinimalAreaIncrease(maxVertices, out reducedPolygon, zoneValidator))
+                if (!ConvexHull2D.CalculateConvexHull2D(EncapsulatePathWithPolygon(geometryPathGroups, pathBuffer, ramerDouglasPeuckerMaxReduction).Points).TryReduceVertexCount_MinimalAreaIncrease(maxVertices, out reducedPolygon, zoneValidator))
                 {
                     throw new AlgorithmException($"Unable to reduce the convex hull to only contain {maxVertices} vertices");
                 }
@@ -98,8 +98,8 @@ namespace SafeMoveAlgorithms
                 Stopwatch timer = new Stopwatch();
                 timer.Start();
 
-                const double pixelsPerMillimeter = 0.01;
-                Polygon2D polygon = EncapsulatePathWithPolygon(geometryPathGroups, pathBuffer, pixelsPerMillimeter);
+                const double ramerDouglasPeuckerMaxReduction = 0.01;
+                Polygon2D polygon = EncapsulatePathWithPolygon(geometryPathGroups, pathBuffer, ramerDouglasPeuckerMaxReduction);
                 // The result of this reduction is ignored. The count check further down catches a
                 // hull that kept too many vertices.
                 bool reduceSuccess = polygon.TryReduceVertexCount_MinimalAreaIncrease(maxVertices, out Polygon2D reducedPolygon, zoneValidator);
@@ -147,8 +147,7 @@ namespace SafeMoveAlgorithms
         }
 
         /// <summary>
-        /// The third argument is the Ramer-Douglas-Peucker tolerance; the same 0.01 is passed to
-        /// the image scale inside ImageWorldTransform.
+        /// The third argument is the Ramer-Douglas-Peucker tolerance.
         /// </summary>
         private static Polygon2D EncapsulatePathWithPolygon(IEnumerable<GeometryPathGroup> geometryPathGroups, double pathBuffer, double ramerDouglasPeuckerMaxReduction)
         {
@@ -376,12 +375,11 @@ namespace SafeMoveAlgorithms
                 }
                 nStride += increment;
             }
-            Bitmap bitmap = resultImage;
-            BitmapData resultBitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, bitmap.PixelFormat);
+            BitmapData resultBitmapData = resultImage.LockBits(new Rectangle(0, 0, resultImage.Width, resultImage.Height), ImageLockMode.WriteOnly, resultImage.PixelFormat);
             // The same byte count works here only because the result image has the same size and
             // format, and so the same stride.
             Marshal.Copy(result, 0, resultBitmapData.Scan0, bytes);
-            bitmap.UnlockBits(resultBitmapData);
+            resultImage.UnlockBits(resultBitmapData);
             return resultImage;
         }
 
@@ -405,9 +403,7 @@ namespace SafeMoveAlgorithms
         /// </summary>
         internal static List<Vector2D> RemovePointByRadius(IEnumerable<Vector2D> path, double distance)
         {
-            // This holds the squared distance, compared with squared lengths so no square root is
-            // needed.
-            double distanceSqrt = distance * distance;
+            double distanceSquared = distance * distance;
 
 
             List<Vector2D> reducedPath = new List<Vector2D>();
@@ -420,7 +416,7 @@ namespace SafeMoveAlgorithms
                     continue;
                 }
                 Vector2D currentToPoint = point - currentPoint;
-                if (currentToPoint.LengthSqrt > distanceSqrt)
+                if (currentToPoint.LengthSqrt > distanceSquared)
                 {
                     currentPoint = point;
                     reducedPath.Add(point);
