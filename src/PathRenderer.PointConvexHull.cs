@@ -51,7 +51,7 @@ namespace SafeMoveAlgorithms
                 Pen pen = DefaultPen;
                 // The buffer is given in world units and scaled to pixels, with a floor of one
                 // pixel so even a zero buffer still draws an outline.
-                pen.Width = (float)Math.Max(1, (int)transform.Scale(pathBuffer));
+                pen.Width = Math.Max(1, (int)transform.Scale(pathBuffer));
                 var polygon = ConvexHull2D.CalculateConvexHull2D(vertices);
                 Point[] pixels = transform.Transform(polygon.Points);
                 // The fill is red because edge detection reads only the red channel.

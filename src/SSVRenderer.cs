@@ -76,7 +76,7 @@ namespace SafeMoveAlgorithms
             var penHull = PathRenderer.DefaultPen;
             // The width is the full diameter plus the buffer, truncated to whole pixels and never
             // below 1.
-            penHull.Width = (float)Math.Max(1, (int)transform.Scale((lozenge.Radius * 2) + pathBuffer));
+            penHull.Width = Math.Max(1, (int)transform.Scale((lozenge.Radius * 2) + pathBuffer));
             var pointsHull = transform.Transform(hull.Points);
             graphics.FillPolygon(Brushes.Red, pointsHull);
             graphics.DrawPolygon(penHull, pointsHull);
@@ -85,7 +85,7 @@ namespace SafeMoveAlgorithms
         private static void SweepCapsule(Capsule capsule, Graphics graphics, Matrix4 curMatrix, Matrix4 nextMatrix, ImageWorldTransform transform, double pathBuffer)
         {
             var pen = PathRenderer.DefaultPen;
-            pen.Width = (float)Math.Max(1, (int)transform.Scale((2 * capsule.Radius) + pathBuffer));
+            pen.Width = Math.Max(1, (int)transform.Scale((2 * capsule.Radius) + pathBuffer));
 
             var p1 = curMatrix.MultiplyPoint(capsule.Start);
             var p2 = nextMatrix.MultiplyPoint(capsule.Start);
@@ -114,7 +114,7 @@ namespace SafeMoveAlgorithms
         private static void SweepSphere(Sphere sphere, Graphics graphics, Matrix4 curMatrix, Matrix4 nextMatrix, ImageWorldTransform transform, double pathBuffer)
         {
             var pen = PathRenderer.DefaultPen;
-            pen.Width = (float)Math.Max(1, (int)transform.Scale((2 * sphere.Radius) + pathBuffer));
+            pen.Width = Math.Max(1, (int)transform.Scale((2 * sphere.Radius) + pathBuffer));
 
             var p1 = curMatrix.MultiplyPoint(sphere.Center);
             var p2 = nextMatrix.MultiplyPoint(sphere.Center);
